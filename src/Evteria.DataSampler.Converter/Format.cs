@@ -1,0 +1,8 @@
+namespace Evteria.DataSampler.Converter
+{
+    public enum Format
+    {
+        Xlsx,
+        Csv
+    }
+}
