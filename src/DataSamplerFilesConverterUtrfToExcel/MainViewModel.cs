@@ -83,8 +83,9 @@ namespace DataSamplerFilesConverterUtrfToExcel
                 try
                 {
                     // Matches only the name suffix, ignoring case, so "a.USMP" matches too. All
-                    // subfolders are searched but outputs go flat into ExcelFilesPath, so a\r.utrf
-                    // and b\r.utrf both target r.xlsx.
+                    // subfolders are searched and each output keeps its file's subfolder and full
+                    // name, so a\r.utrf, b\r.utrf and a\r.usmp target a\r.utrf.xlsx, b\r.utrf.xlsx
+                    // and a\r.usmp.xlsx.
                     foreach (var fileName in Directory.GetFiles(UtrfFilesPath, "*.*", SearchOption.AllDirectories).Where(s => s.ToLower().EndsWith("utrf") || s.ToLower().EndsWith("usmp")))
                     {
                         var res = File.ReadAllBytes(fileName);
@@ -94,10 +95,12 @@ namespace DataSamplerFilesConverterUtrfToExcel
                         {
                             totalFilesConverted++;
                             var converter = new Converter();
+                            var targetFile = Path.Combine(ExcelFilesPath, fileName.Substring(UtrfFilesPath.Length).TrimStart('\\', '/'));
+                            Directory.CreateDirectory(Path.GetDirectoryName(targetFile));
                             if (this._toCsv)
-                                converter.Convert(fileName, Path.Combine(ExcelFilesPath, Path.GetFileNameWithoutExtension(fileName) + ".csv"), Format.Csv);
+                                converter.Convert(fileName, targetFile + ".csv", Format.Csv);
                             else
-                                converter.Convert(fileName, Path.Combine(ExcelFilesPath, Path.GetFileNameWithoutExtension(fileName) + ".xlsx"));
+                                converter.Convert(fileName, targetFile + ".xlsx");
                         }
                     }
                     // The success message appears only if at least one non-empty file was
