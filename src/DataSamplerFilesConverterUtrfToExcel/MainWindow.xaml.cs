@@ -101,10 +101,10 @@ namespace DataSamplerFilesConverterUtrfToExcel
             var frame = gifDecoder.Frames[this._frameIndex];
             if (this.DelayOfEachFrame > 0)
             {
-                // The window is sized to the first frame's dimensions.
-                this.Height = gifDecoder.Frames[0].Height;
+                // The image is sized to the first frame's dimensions.
+                this.mainImage.Height = gifDecoder.Frames[0].Height;
             }
-            this.Width = gifDecoder.Frames[0].Width;
+            this.mainImage.Width = gifDecoder.Frames[0].Width;
             this.mainImage.Source = frame;
             this.mainImage.Stretch = Stretch.Fill;
             this._frameIndex++;
