@@ -6,6 +6,8 @@ using System;
 using System.Data;
 using System.IO;
 using MiniExcelLibs;
+using MiniExcelLibs.Attributes;
+using MiniExcelLibs.Csv;
 
 namespace Evteria.DataSampler.Converter
 {
@@ -34,8 +36,11 @@ namespace Evteria.DataSampler.Converter
                     table.Rows.Add(values);
                 }
             }
-            // Same-named files from different subfolders share one target, so it is overwritten.
-            MiniExcel.SaveAs(targetFile, table, excelType: format == Format.Csv ? ExcelType.CSV : ExcelType.XLSX, overwriteFile: true);
+            // An existing target is overwritten. CSV writes the time to the millisecond, as xlsx
+            // keeps it; MiniExcel's own CSV time format drops everything under a second.
+            var csvConfiguration = new CsvConfiguration { DynamicColumns = new[] { new DynamicExcelColumn("Time") { Format = "yyyy-MM-dd HH:mm:ss.fff" } } };
+            MiniExcel.SaveAs(targetFile, table, excelType: format == Format.Csv ? ExcelType.CSV : ExcelType.XLSX,
+                configuration: format == Format.Csv ? csvConfiguration : null, overwriteFile: true);
         }
     }
 }

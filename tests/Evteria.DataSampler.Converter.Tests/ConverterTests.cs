@@ -18,7 +18,7 @@ namespace Evteria.DataSampler.Converter.Tests
         }
 
         /// <summary>
-        /// Writes a sampler file with the values Pressure and Flow and two records, one second apart.
+        /// Writes a sampler file with the values Pressure and Flow and two records, 1.25 seconds apart.
         /// </summary>
         private string WriteSamplerFile()
         {
@@ -31,7 +31,7 @@ namespace Evteria.DataSampler.Converter.Tests
                 writer.Write(First.Ticks);
                 writer.Write(1.5);
                 writer.Write(-2.0);
-                writer.Write(First.AddSeconds(1).Ticks);
+                writer.Write(First.AddSeconds(1.25).Ticks);
                 writer.Write(3.25);
                 writer.Write(4.0);
             }
@@ -50,7 +50,7 @@ namespace Evteria.DataSampler.Converter.Tests
             Assert.Equal(2, rows.Count);
             Assert.Equal(new[] { "Time", "Pressure", "Flow" }, rows[0].Keys);
             Assert.Equal(new object[] { First, 1.5, -2.0 }, rows[0].Values);
-            Assert.Equal(new object[] { First.AddSeconds(1), 3.25, 4.0 }, rows[1].Values);
+            Assert.Equal(new object[] { First.AddSeconds(1.25), 3.25, 4.0 }, rows[1].Values);
         }
 
         [Fact]
@@ -60,7 +60,7 @@ namespace Evteria.DataSampler.Converter.Tests
 
             new Converter().Convert(WriteSamplerFile(), target, Format.Csv);
 
-            Assert.Equal("Time,Pressure,Flow\r\n\"2024-03-01 12:00:00\",1.5,-2\r\n\"2024-03-01 12:00:01\",3.25,4\r\n",
+            Assert.Equal("Time,Pressure,Flow\r\n\"2024-03-01 12:00:00.000\",1.5,-2\r\n\"2024-03-01 12:00:01.250\",3.25,4\r\n",
                 File.ReadAllText(target));
         }
 
