@@ -141,14 +141,14 @@ namespace DataSamplerFilesConverterUtrfToExcel
         /// <summary>
         /// This Method used to show folder browse
         /// </summary>
-        /// <param name="inputFile">if inoutfolder is true loading previous selected UtrfFilesPath else load previous selected ExcelFilesPath</param>
-        /// <param name="initialDirectory">initial directory that would be selected when wpfforderBrowserdialog loaded</param>
+        /// <param name="inputFolder">if true, picks the input folder, keeping the previously selected UtrfFilesPath when cancelled; else the same for ExcelFilesPath</param>
+        /// <param name="initialDirectory">initial directory that would be selected when the WPFFolderBrowserDialog is loaded</param>
         /// <returns>selected folder </returns>
-        public string ShowFolderBrowseDialog(bool inputFile, string initialDirectory = null)
+        public string ShowFolderBrowseDialog(bool inputFolder, string initialDirectory = null)
         {
            // Starts with the current path so a cancelled dialog returns it unchanged, because
            // callers always assign the result.
-           string selectedFolder = inputFile ? UtrfFilesPath : ExcelFilesPath;
+           string selectedFolder = inputFolder ? UtrfFilesPath : ExcelFilesPath;
             Action func =  delegate
             {
                 var wpfFolderDialog = new WPFFolderBrowserDialog()
